@@ -1,6 +1,7 @@
 using System;
 using Android.App;
 using Android.Content;
+using Android.Views;
 using Android.Widget;
 using Android.OS;
 using Android.Content.PM;

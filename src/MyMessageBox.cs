@@ -5,6 +5,10 @@ using Android.Widget;
 using Android.OS;
 using Android.Content;
 
+public enum MessageBoxButtons { None, Display, OK = Display, YesNo, YesNoCancel }
+
+public enum DialogResult { None, OK, Yes, No, Cancel }
+
 public static class MyMessageBox
 {
     public static bool bClicked = false;
