@@ -76,7 +76,11 @@ namespace Android
             }
         }
 
-        static View Find(string id, int n) => Activities.Last().Content.Tree.Where(v => v.Id == Value("Id", id) && v.Visibility != ViewStates.Gone).ElementAt(n - 1);
+        static View Find(string id, int n)
+        {
+            var value = Value("Id", id);
+            return Activities.Last().Content.Tree.Where(v => v.Id == value && v.Visibility != ViewStates.Gone).ElementAt(n - 1);
+        }
 
         public static void Print(string line) => Console.WriteLine(string.Join(" ", line.Split(new[] { '\r', '\n' }, StringSplitOptions.RemoveEmptyEntries)));
 
