@@ -67,6 +67,7 @@ namespace ValreDor
                     {
                         MyMessageBox.Show(ex.Message, pActivity, "Error", MessageBoxButtons.OK);
                         Success = false;
+                        TaskCompleted = true;
                     }
                 });
 
@@ -85,7 +86,7 @@ namespace ValreDor
                 thread.Abort();
 
                 // Dismiss progress panel
-                progress.Dismiss();
+                progress?.Dismiss();
 
             });
 

@@ -137,7 +137,7 @@ namespace ValreDor
             }
             catch (Exception ex)
             {
-                MyMessageBox.Show(ex.Message);
+                RunOnUiThread(() => MyMessageBox.Show(ex.Message));
             }
 
             GVTab.TaskCompleted = true;

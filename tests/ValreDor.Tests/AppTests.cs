@@ -140,6 +140,8 @@ namespace ValreDor.Tests
             panel.AllClear();
             Assert.Equal(0, panel.ChildCount);
             Assert.Equal(0, inner.ChildCount);
+            Console.SetIn(new StringReader("OK"));
+            Assert.False(Within(() => { Phone.UiThread = System.Threading.Thread.CurrentThread; return GVTab.RunParallel(new Android.App.Activity(), null, "Wait"); }));
         }
     }
 }
