@@ -45,9 +45,6 @@ namespace ValreDor
                         // So we can have a message queue for this thread
                         Looper.Prepare();
 
-                        // Save action to be perform in variable
-                        Action act = pAction;
-
                         // Show Progress bar
                         progress = new ProgressDialog(pActivity);
                         progress.SetMessage(pMessage);
@@ -57,7 +54,7 @@ namespace ValreDor
                         progress.Show();
 
                         // Do job
-                        act.BeginInvoke(a => { act.EndInvoke(a); }, null);
+                        pAction.BeginInvoke(a => { pAction.EndInvoke(a); }, null);
 
                         // Let task running
                         Looper.Loop();
