@@ -22,7 +22,7 @@ public static class MyMessageBox
         else
         {
             bClicked = false;
-            Thread UIThread = new Thread(delegate ()
+            Thread dialogThread = new Thread(delegate ()
             {
                 Looper.Prepare();
                 Builder alert = new Builder(pActivity);
@@ -45,14 +45,14 @@ public static class MyMessageBox
                 alert.Show();
                 Looper.Loop();
             });
-            UIThread.Start();
+            dialogThread.Start();
             while (true)
             {
                 if (bClicked) break;
                 SystemClock.Sleep(1500);
                 Thread.Sleep(1000);
             }
-            UIThread.Abort();
+            dialogThread.Abort();
         }
         return result;
     }
