@@ -106,8 +106,8 @@ namespace ValreDor
             try
             {
                 String strOrder = CallLog.Calls.Date + " DESC";
-                global::Android.Net.Uri callUri = global::Android.Net.Uri.Parse("content://call_log/calls");  
-                global::Android.Database.ICursor c = ContentResolver.Query(callUri, null, null, null, strOrder);
+                Android.Net.Uri callUri = Android.Net.Uri.Parse("content://call_log/calls");  
+                Android.Database.ICursor c = ContentResolver.Query(callUri, null, null, null, strOrder);
                 
                 int iRow = 0;
 
@@ -125,7 +125,7 @@ namespace ValreDor
                         Android.Icu.Text.SimpleDateFormat formatter = new Android.Icu.Text.SimpleDateFormat("dd-MMM-yy HH:mm");
                         string DateString = formatter.Format(new Java.Util.Date(long.Parse(date)));
                         string type = c.GetString(c.GetColumnIndex(CallLog.Calls.Type));
-                        string new1 = c.GetString(c.GetColumnIndex(CallLog.Calls.New));
+                        string isNew = c.GetString(c.GetColumnIndex(CallLog.Calls.New));
                         string duration = c.GetString(c.GetColumnIndex(CallLog.Calls.Duration));
 
                         Tile tile = new Tile(this, number, name, type, DateString);
